@@ -40,7 +40,8 @@ public static class ConfigEntries
     /// </summary>
     public static ConfigEntry<float> Delay;
     /// <summary>
-    /// Passed as the force argument on death, so when true a death image skips the cooldown.
+    /// When false, a death image skips the cooldown; when true, deaths keep it. The collision path
+    /// passes it as force, so when true a collision image skips the cooldown instead.
     /// </summary>
     public static ConfigEntry<bool> DoDelayOnDeath;
     public static ConfigEntry<bool> CallEventsOnBlob;

@@ -70,12 +70,11 @@ internal class EDJM_Player : MonoBehaviour
     private static void DisplayImage()
     {
         // Both indices fall in [0, count) of their lists, and the 0.5 second pause holds the image
-        // before it fades. DoDelayOnDeath fills force, so when it is true the cooldown is
-        // bypassed.
+        // before it fades. A death skips the cooldown unless DoDelayOnDeath is true.
         Overlay.Display(
             Random.Range(0, Images.GetSize()),
             Random.Range(0, AudioFiles.GetSize()),
             0.5f,
-            ConfigEntries.DoDelayOnDeath.Value);
+            !ConfigEntries.DoDelayOnDeath.Value);
     }
 }
