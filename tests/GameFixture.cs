@@ -84,8 +84,8 @@ public class GameCollection : ICollectionFixture<GameFixture>
 }
 
 /// <summary>
-/// Each test starts once every cooldown, window and flag of the one before has run out, and
-/// gets back the settings it changed.
+/// Each test starts with the player alive once every cooldown, window and flag of the one before
+/// has run out, and gives back the settings it changed.
 /// </summary>
 [Collection("game")]
 public abstract class GameTest : IDisposable
@@ -99,6 +99,7 @@ public abstract class GameTest : IDisposable
         Fixture = fixture;
         Game = fixture.Game;
         PlayerLoop.Run(4f);
+        Game.player.isPlayerDead = false;
         Flashed();
         GameFixture.TakeLog();
     }

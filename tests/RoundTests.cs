@@ -44,7 +44,9 @@ public class RoundTests : GameTest
         EDJM_Update.NetworkObjectFound = false;
         try
         {
-            PlayerLoop.Run(29f);
+            PlayerLoop.Run(28f);
+            Assert.DoesNotContain("Could not find NetworkObject", GameFixture.TakeLog());
+            PlayerLoop.Run(1.5f);
             string searching = GameFixture.TakeLog();
             Assert.Contains("Trying to get NetworkObject", searching);
             Assert.DoesNotContain("Could not find NetworkObject", searching);
