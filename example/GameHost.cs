@@ -121,7 +121,7 @@ public class GameHost
         var image = overlay.GetComponent<Image>();
         var audio = overlay.GetComponent<AudioSource>();
         string picture = image.sprite ? $"{image.sprite.texture.width}x{image.sprite.texture.height}" : "none";
-        string sound = audio.lastPlayedClip ? $"{audio.lastPlayedClip.name} at pitch {audio.lastPlayedPitch:0.00}" : "none";
-        return string.Format(CultureInfo.InvariantCulture, "screen: picture {0} at alpha {1:0.00}, sound {2}", picture, image.color.a, sound);
+        string sound = audio.lastPlayedClip ? FormattableString.Invariant($"{audio.lastPlayedClip.name} at pitch {audio.lastPlayedPitch:0.00}") : "none";
+        return FormattableString.Invariant($"screen: picture {picture} at alpha {image.color.a:0.00}, sound {sound}");
     }
 }

@@ -81,9 +81,7 @@ public class Landmine : MonoBehaviour
 public enum TurretMode
 {
     Detection,
-    Charging,
-    Firing,
-    Berserk
+    Firing
 }
 
 public class Turret : MonoBehaviour

@@ -59,7 +59,7 @@ namespace Unity.Netcode
         public void Spawn(bool destroyWithScene = false)
         {
             NetworkManager manager = NetworkManager.Singleton;
-            if (!manager.IsServer) throw new NotServerException("Only the server can spawn NetworkObjects");
+            if (!manager.IsServer) throw new InvalidOperationException("Only the server can spawn NetworkObjects");
             if (!manager.IsRegistered(this)) throw new InvalidOperationException($"{name} is not a registered network prefab");
             IsSpawned = true;
             foreach (NetworkBehaviour behaviour in gameObject.components.OfType<NetworkBehaviour>().ToList()) behaviour.OnNetworkSpawn();
@@ -68,15 +68,7 @@ namespace Unity.Netcode
         public void Despawn(bool destroy = true)
         {
             IsSpawned = false;
-            foreach (NetworkBehaviour behaviour in gameObject.components.OfType<NetworkBehaviour>().ToList()) behaviour.OnNetworkDespawn();
             if (destroy) Destroy(gameObject);
-        }
-    }
-
-    public class NotServerException : Exception
-    {
-        public NotServerException(string message) : base(message)
-        {
         }
     }
 
@@ -94,10 +86,6 @@ namespace Unity.Netcode
         public NetworkManager NetworkManager => NetworkManager.Singleton;
 
         public virtual void OnNetworkSpawn()
-        {
-        }
-
-        public virtual void OnNetworkDespawn()
         {
         }
 
@@ -137,8 +125,7 @@ namespace Unity.Netcode
 
     public enum RpcDelivery
     {
-        Reliable,
-        Unreliable
+        Reliable
     }
 
     [AttributeUsage(AttributeTargets.Method)]
