@@ -62,6 +62,7 @@ internal class EDJM_CreateOverlay : MonoBehaviour
         // Reset on each StartOfRound Awake so the network object is searched for again in the new
         // scene.
         EDJM_Update.NetworkObjectFound = false;
+        EDJM_Update.begunSearch = false;
 
         GameObject variable;
 

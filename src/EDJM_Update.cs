@@ -1,7 +1,7 @@
 /*
  * Finds the spawned network object by name from a prefix on StartOfRound.Update and stores its
  * component in EDJM_Base.networkObject. It retries every frame for 30 real-time seconds from the
- * first Update, then logs one warning and stops trying.
+ * first Update after each StartOfRound Awake, then logs one warning and stops trying.
  */
 using System;
 using HarmonyLib;
@@ -12,7 +12,7 @@ internal class EDJM_Update : MonoBehaviour
 {
     private static float beginSearch;
     public static bool NetworkObjectFound = false;
-    private static bool begunSearch = false;
+    internal static bool begunSearch = false;
     private static bool flag = true;
 
     [HarmonyPatch(typeof(StartOfRound), "Update")]
@@ -38,9 +38,9 @@ internal class EDJM_Update : MonoBehaviour
                 NetworkObjectFound = true;
                 Log.Write.LogInfo($"Successfully found NetworkObject");
             }
-            catch (Exception error)
+            catch (Exception)
             {
-                throw error;
+                // Not spawned yet: NetworkObjectFound stays false and the next frame tries again.
             }
         }
         else if (Time.realtimeSinceStartup > beginSearch + 30 && flag && !NetworkObjectFound)

@@ -1,8 +1,8 @@
 /*
- * Reads every file in the images folder beside the add-on into a static list of textures, and
- * builds sprites from them on request, by index or at random. GetImages must run before Get or
- * RandImage. FilesLoaded is false while loading and stays false when the folder is missing and
- * gets created. Instance holds no state, since every member is static.
+ * Reads every file in the images folder beside the add-on, keeps those that decode in a static
+ * list of textures, and builds sprites from them on request, by index or at random. GetImages
+ * must run before Get or RandImage. FilesLoaded is false while loading and stays false when the
+ * folder is missing and gets created. Instance holds no state, since every member is static.
  */
 using System;
 using System.Collections.Generic;
@@ -111,7 +111,8 @@ internal class Images
                 // LoadImage resizes the texture to the decoded image's dimensions, so the starting
                 // size has no effect.
                 tex2d = new Texture2D(0, 0);
-                tex2d.LoadImage(byteTexture);
+                // A file that does not decode is skipped rather than added as a broken texture.
+                if (!tex2d.LoadImage(byteTexture)) continue;
                 List.Add(tex2d);
                 
                 Log.Write.LogInfo($"Loaded {Path.GetFileName(file)}");

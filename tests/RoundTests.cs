@@ -20,11 +20,14 @@ public class RoundTests : GameTest
     {
         Assert.Contains("Successfully found NetworkObject", Fixture.BootLog);
         EDJMNetworkObject earlier = EDJMNetworkObject.instance;
+        PlayerLoop.Run(31f);
 
         new GameObject("StartOfRound").AddComponent<StartOfRound>();
         GameObject spawned = GameObject.Find("/EDJMNetworkObject(Clone)");
         Assert.True(spawned.GetComponent<NetworkObject>().IsSpawned);
         Assert.Same(spawned.GetComponent<EDJMNetworkObject>(), EDJMNetworkObject.instance);
+        PlayerLoop.Frame();
+        Assert.Same(EDJMNetworkObject.instance, EDJM_Base.networkObject);
         Assert.True(earlier == null);
         Assert.Equal(new[] { ButlerBees, ForestGiant, Thumper, CentipedeSam }, Flagged(EDJM_Base.CollidableEnemies));
         Assert.Equal(new[] { ButlerBees, Maneater, Coilhead, GhostGirl, Nutcracker, Jester, EyelessHound, ForestGiant, Thumper, CentipedeSam, Sandworm, RadMech },
@@ -35,7 +38,7 @@ public class RoundTests : GameTest
     }
 
     [Fact]
-    public void The_search_for_the_network_object_gives_up_with_one_warning_after_30_seconds()
+    public void The_search_for_the_network_object_retries_quietly_and_gives_up_with_one_warning_after_30_seconds()
     {
         GameObject spawned = EDJMNetworkObject.instance.gameObject;
         spawned.name = "Hidden";
@@ -45,7 +48,9 @@ public class RoundTests : GameTest
         try
         {
             PlayerLoop.Run(28f);
-            Assert.DoesNotContain("Could not find NetworkObject", GameFixture.TakeLog());
+            string waiting = GameFixture.TakeLog();
+            Assert.DoesNotContain("Could not find NetworkObject", waiting);
+            Assert.DoesNotContain("Exception", waiting);
             PlayerLoop.Run(1.5f);
             string searching = GameFixture.TakeLog();
             Assert.Contains("Trying to get NetworkObject", searching);
