@@ -42,7 +42,7 @@ public class RoundTests : GameTest
     {
         GameObject spawned = EDJMNetworkObject.instance.gameObject;
         spawned.name = "Hidden";
-        typeof(EDJM_Update).GetField("begunSearch", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+        EDJM_Update.begunSearch = false;
         typeof(EDJM_Update).GetField("flag", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
         EDJM_Update.NetworkObjectFound = false;
         try
