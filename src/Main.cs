@@ -70,7 +70,7 @@ public class EDJM_Base : BaseUnityPlugin //Class EDJM_Base inherits from BaseUni
     /// </summary>
     public static bool EnemySetRecently = false;
 
-    public readonly Harmony harmony = new Harmony("EDJM2");
+    public readonly Harmony harmony = new Harmony(ModInfo.GUID);
 
     /// <summary>
     /// Per-enemy "flash on collide" flags, indexed by (int)EDJM_Enemies. They are filled in
