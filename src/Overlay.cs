@@ -53,12 +53,12 @@ internal class Overlay : MonoBehaviour
         
         if (!waiting || force is true)
         {
-            float random = 1;
+            float fadeOutTime = 1;
 
             // Min and max are scaled by 10 and the result is divided by 10. With min 1 and max 3
             // the fade lasts between 1 and 3 seconds; otherwise it lasts 1 second.
             if (ConfigEntries.DoRandom.Value is true)
-                random = (float)Random.Range(ConfigEntries.MinRandomFadeout.Value * 10, ConfigEntries.MaxRandomFadeout.Value * 10) / 10;
+                fadeOutTime = Random.Range(ConfigEntries.MinRandomFadeout.Value * 10, ConfigEntries.MaxRandomFadeout.Value * 10) / 10;
 
 
             // Stops the previous fade and timer so the new ones start from zero.
@@ -66,14 +66,14 @@ internal class Overlay : MonoBehaviour
             image.color = new Vector4(1, 1, 1, 1.5f);
             image.sprite = sprite;
             // With a fade of 2 and a pause of 0.5, the pitch is 0.9 + 2.5/10 = 1.15.
-            audioSource.pitch = 0.9f + (random + pause)/10;
+            audioSource.pitch = 0.9f + (fadeOutTime + pause)/10;
             audioSource.PlayOneShot(clip);
             
-            Log.Write.LogInfo($"Displaying with a fade out time of {random} and a pause of {pause}, total duration of {random + pause}, pitch: {audioSource.pitch}");
+            Log.Write.LogInfo($"Displaying with a fade out time of {fadeOutTime} and a pause of {pause}, total duration of {fadeOutTime + pause}, pitch: {audioSource.pitch}");
             
-            instance.StartCoroutine(instance.FadeOutOver(pause, random));
+            instance.StartCoroutine(instance.FadeOutOver(pause, fadeOutTime));
             // With Delay 5, a pause of 0.5 and a fade of 2, the cooldown lasts 7.5 seconds.
-            instance.StartCoroutine(instance.StartTimer(ConfigEntries.Delay.Value + pause + random));
+            instance.StartCoroutine(instance.StartTimer(ConfigEntries.Delay.Value + pause + fadeOutTime));
         }
         else
         {
