@@ -10,10 +10,10 @@ using UnityEngine;
 
 internal class EDJM_Update : MonoBehaviour
 {
-    private static float beginSearch;
+    private static float searchStartTime;
     public static bool NetworkObjectFound = false;
     internal static bool begunSearch = false;
-    private static bool flag = true;
+    private static bool giveUpWarningDue = true;
 
     [HarmonyPatch(typeof(StartOfRound), "Update")]
     [HarmonyPrefix]
@@ -21,11 +21,11 @@ internal class EDJM_Update : MonoBehaviour
     {
         // The first call passes through !begunSearch and starts the window, and a failed lookup
         // leaves NetworkObjectFound false so the next frame retries.
-        if (!NetworkObjectFound && (Time.realtimeSinceStartup <= beginSearch + 30 || !begunSearch))
+        if (!NetworkObjectFound && (Time.realtimeSinceStartup <= searchStartTime + 30 || !begunSearch))
         {
             if (!begunSearch)
             {
-                beginSearch = Time.realtimeSinceStartup;
+                searchStartTime = Time.realtimeSinceStartup;
                 begunSearch = true;
             }
 
@@ -43,11 +43,11 @@ internal class EDJM_Update : MonoBehaviour
                 // Not spawned yet: NetworkObjectFound stays false and the next frame tries again.
             }
         }
-        else if (Time.realtimeSinceStartup > beginSearch + 30 && flag && !NetworkObjectFound)
+        else if (Time.realtimeSinceStartup > searchStartTime + 30 && giveUpWarningDue && !NetworkObjectFound)
         {
             // Cleared so the give-up warning is logged only once.
-            flag = false;
-            Log.Write.LogWarning($"Could not find NetworkObject, assuming it does not exist. ({Time.realtimeSinceStartup}, {beginSearch + 30})");
+            giveUpWarningDue = false;
+            Log.Write.LogWarning($"Could not find NetworkObject, assuming it does not exist. ({Time.realtimeSinceStartup}, {searchStartTime + 30})");
         }
     }
 }

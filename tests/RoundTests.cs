@@ -43,7 +43,7 @@ public class RoundTests : GameTest
         GameObject spawned = EDJMNetworkObject.instance.gameObject;
         spawned.name = "Hidden";
         EDJM_Update.begunSearch = false;
-        typeof(EDJM_Update).GetField("flag", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+        typeof(EDJM_Update).GetField("giveUpWarningDue", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
         EDJM_Update.NetworkObjectFound = false;
         try
         {
