@@ -64,7 +64,7 @@ internal class EDJM_CreateOverlay : MonoBehaviour
         EDJM_Update.NetworkObjectFound = false;
         EDJM_Update.begunSearch = false;
 
-        GameObject variable;
+        GameObject overlayObject;
 
         // Only the host or server spawns the shared object. Clients receive it through Netcode.
         if (NetworkManager.Singleton.IsHost || NetworkManager.Singleton.IsServer)
@@ -138,8 +138,8 @@ internal class EDJM_CreateOverlay : MonoBehaviour
         EDJM_Base.TriggerEnemies.Add(ConfigEntries.CallEventsOnLassoMan.Value);
         EDJM_Base.TriggerEnemies.Add(ConfigEntries.CallEventsOnRadMech.Value);
 
-        variable = new GameObject("Overlay");
-        variable.AddComponent<Overlay>();
+        overlayObject = new GameObject("Overlay");
+        overlayObject.AddComponent<Overlay>();
         // The string is the scene path of the canvas the overlay attaches to.
         Overlay.Create("Systems/UI/Canvas");
     } 

@@ -24,7 +24,7 @@ internal class Images
     public static bool FilesLoaded = false;
     
     //List
-    private static List<Texture2D> List = new List<Texture2D>();
+    private static List<Texture2D> textures = new List<Texture2D>();
     
     private Images()
     {}
@@ -49,7 +49,7 @@ internal class Images
     /// <returns>Returns an integer indiciting the number of sprites currently stored.</returns>
     public static int GetSize()
     {
-        return List.Count;
+        return textures.Count;
     }
 
     /// <summary>
@@ -61,13 +61,13 @@ internal class Images
     {
         // An index past the end is clamped to the last image, so with 4 images an index of 7
         // returns image 3.
-        if (index >= List.Count)
+        if (index >= textures.Count)
         {
             Log.Write.LogWarning("Index exceeds list size, Defaulting to end of list.");
-            index = List.Count - 1;
+            index = textures.Count - 1;
         }
         // Each call builds a new Sprite covering the whole texture, with its pivot at the centre.
-        return Sprite.Create(List[index], new Rect(0f, 0f, List[index].width, List[index].height), new Vector2(0.5f, 0.5f));
+        return Sprite.Create(textures[index], new Rect(0f, 0f, textures[index].width, textures[index].height), new Vector2(0.5f, 0.5f));
     }
 
     /// <summary>
@@ -76,11 +76,11 @@ internal class Images
     /// <returns>A Unity.Sprite.</returns>
     public static Sprite RandImage()
     {
-        int size = List.Count;
+        int size = textures.Count;
         // The upper bound is exclusive, so a size of 4 gives an index from 0 to 3.
         var randId = Random.Range(0, size);
 
-        return Sprite.Create(List[randId], new Rect(0f, 0f, List[randId].width, List[randId].height), new Vector2(0.5f, 0.5f));
+        return Sprite.Create(textures[randId], new Rect(0f, 0f, textures[randId].width, textures[randId].height), new Vector2(0.5f, 0.5f));
     }
     
     /// <summary>
@@ -100,7 +100,7 @@ internal class Images
         else
         {
             // Clearing first means a reload replaces the list rather than appending to it.
-            List.Clear();
+            textures.Clear();
             byte[] byteTexture;
             Texture2D tex2d;
             // No extension filter is applied, so every file is read and passed to LoadImage.
@@ -113,7 +113,7 @@ internal class Images
                 tex2d = new Texture2D(0, 0);
                 // A file that does not decode is skipped rather than added as a broken texture.
                 if (!tex2d.LoadImage(byteTexture)) continue;
-                List.Add(tex2d);
+                textures.Add(tex2d);
                 
                 Log.Write.LogInfo($"Loaded {Path.GetFileName(file)}");
             }
