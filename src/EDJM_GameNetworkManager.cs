@@ -27,7 +27,7 @@ internal class EDJM_GameNetworkManager : MonoBehaviour
     public static void StartPatch()
     {
         if (networkPrefab != null) return; //Return if object is created
-        networkPrefab = EDJM_Base.NetworkObject; //Create object if not already created
+        networkPrefab = EDJM_Base.NetworkPrefab; //Create object if not already created
         networkPrefab.AddComponent<EDJMNetworkObject>(); //Add EDJMNetworkObject to NetworkObject
         Log.Write.LogInfo("NetworkObject prefab registered.");
         NetworkManager.Singleton.AddNetworkPrefab(networkPrefab); //Add NetworkObject to NetworkManager list

@@ -62,7 +62,7 @@ public class EDJM_Base : BaseUnityPlugin //Class EDJM_Base inherits from BaseUni
     /// <summary>
     /// Prefab loaded from the "networkobject" bundle. It stays null if the bundle is missing.
     /// </summary>
-    public static GameObject NetworkObject;
+    public static GameObject NetworkPrefab;
 
     /// <summary>
     /// True while a SetEnemyState window is open. While it is true, further SetEnemyState calls do
@@ -146,13 +146,13 @@ public class EDJM_Base : BaseUnityPlugin //Class EDJM_Base inherits from BaseUni
         // Same lookup as the icon, relative to the DLL folder.
         AssetBundle assetBundle = AssetBundle.LoadFromFile(Path.Combine(ModInfo.AssemblyLocation, "assets/networkobject"));
 
-        // Without the bundle, NetworkObject stays null and nothing network-related can be spawned
+        // Without the bundle, NetworkPrefab stays null and nothing network-related can be spawned
         // from it.
         if (!assetBundle) { Log.Write.LogWarning("Network Object not found! No network functions will work."); }
         else
         {
             // The asset name must match the path stored inside the bundle exactly.
-            NetworkObject = assetBundle.LoadAsset<GameObject>("assets/EDJMNetworkObject.prefab");
+            NetworkPrefab = assetBundle.LoadAsset<GameObject>("assets/EDJMNetworkObject.prefab");
             // Unload(false) frees the bundle but keeps already-loaded assets, so the prefab
             // reference stays usable.
             assetBundle.Unload(false);

@@ -30,7 +30,7 @@ public class LoadTests : GameTest
         Assert.Equal(67, cfg.Count(line => !line.StartsWith("#") && line.Contains(" = ")));
         Assert.Contains("Trigger on Eyeless Dog = true", cfg);
         Assert.Equal(64, LethalConfigManager.ModIcon.texture.width);
-        Assert.Equal("EDJMNetworkObject", EDJM_Base.NetworkObject.name);
+        Assert.Equal("EDJMNetworkObject", EDJM_Base.NetworkPrefab.name);
     }
 
     [Fact]
@@ -47,7 +47,7 @@ public class LoadTests : GameTest
     public void The_network_prefab_is_registered_once()
     {
         GameObject prefab = EDJM_GameNetworkManager.networkPrefab;
-        Assert.Same(EDJM_Base.NetworkObject, prefab);
+        Assert.Same(EDJM_Base.NetworkPrefab, prefab);
         Assert.NotNull(prefab.GetComponent<EDJMNetworkObject>());
         uint hash = prefab.GetComponent<NetworkObject>().PrefabIdHash;
         Assert.NotEqual(0u, hash);
