@@ -207,7 +207,6 @@ internal class EDJM_AIPatch : MonoBehaviour
     [HarmonyPrefix]
     static void SpikeTrapPatch(SpikeRoofTrap __instance, Collider other)
     {
-        List<DeadBodyInfo> deadBodiesSlammed = (List<DeadBodyInfo>)Traverse.Create(__instance).Field("deadBodiesSlammed").GetValue();
         // Mirrors the trap's own gating. The trap must be active and slamming, and at least 0.75 s
         // must have passed since it moved up.
         if (!__instance.trapActive || !__instance.slammingDown || Time.realtimeSinceStartup - __instance.timeSinceMovingUp < 0.75f)

@@ -1,9 +1,8 @@
 /*
  * Stand-in for the game's own classes that the plugin patches or reads, which the game process
- * provides. They are plain: the fields the patches touch, and methods that do the little the jobs
- * need. Patched methods are kept from being inlined, or a patch would be skipped.
+ * provides. They are plain: the fields the patches touch, and methods that do the little the plugin
+ * needs. Patched methods are kept from being inlined, or a patch would be skipped.
  */
-using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using GameNetcodeStuff;
@@ -114,16 +113,11 @@ public class Turret : MonoBehaviour
     }
 }
 
-public class DeadBodyInfo : MonoBehaviour
-{
-}
-
 public class SpikeRoofTrap : MonoBehaviour
 {
     public bool trapActive = true;
     public bool slammingDown;
     public float timeSinceMovingUp;
-    private List<DeadBodyInfo> deadBodiesSlammed = new List<DeadBodyInfo>();
 
     [MethodImpl(MethodImplOptions.NoInlining)]
     private void OnTriggerStay(Collider other)
