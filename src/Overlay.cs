@@ -23,17 +23,17 @@ internal class Overlay : MonoBehaviour
     /// DisplayClient refuses new images unless force is true.
     /// </summary>
     private static bool waiting;
-    private static float time;
-    private static float timeDuration;
+    private static float cooldownElapsed;
+    private static float cooldownDuration;
     
     private IEnumerator StartTimer(float duration)
     {
         waiting = true;
-        time = 0f;
-        timeDuration = duration;
-        while (time < duration)
+        cooldownElapsed = 0f;
+        cooldownDuration = duration;
+        while (cooldownElapsed < duration)
         {
-            time += Time.deltaTime;
+            cooldownElapsed += Time.deltaTime;
             yield return null;
         }
         waiting = false;
@@ -77,7 +77,7 @@ internal class Overlay : MonoBehaviour
         }
         else
         {
-            Log.Write.LogWarning($"Tried to display image, but cooldown isn't over! ({timeDuration - time} second(s) left)");
+            Log.Write.LogWarning($"Tried to display image, but cooldown isn't over! ({cooldownDuration - cooldownElapsed} second(s) left)");
         }
         
     }
@@ -86,7 +86,7 @@ internal class Overlay : MonoBehaviour
     {
         var final = new Vector4(1, 1, 1, 0);
         float normalisedTime = 1f;
-        // This local time is separate from the static time used by the cooldown timer.
+        // This local time is separate from cooldownElapsed, which the cooldown timer uses.
         float time = 0;
         
         for(; time < pause; time += Time.deltaTime)
